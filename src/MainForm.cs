@@ -262,9 +262,10 @@ namespace Gardenor.Client.VirtualKey
             if (vks.ContextMenuItems != null &&
                 vks.ContextMenuItems.Length > 0)
             {
-                // Each item is inserted at the top, so the file order is reversed. File [A, B]
-                // gives B, A, separator, Start automatically, About, Exit.
+                // The items go above the fixed ones in the file's order. File [A, B] gives A, B,
+                // separator, Start automatically, About, Exit.
                 this.contextMenuStrip.Items.Insert(0, new ToolStripSeparator());
+                var index = 0;
                 foreach (var item in vks.ContextMenuItems)
                 {
                     if (item == null)
@@ -272,7 +273,7 @@ namespace Gardenor.Client.VirtualKey
                         continue;
                     }
                     var menu = new ToolStripMenuItem(item.Text, null, CreateEventHandler(item.Action));
-                    this.contextMenuStrip.Items.Insert(0, menu);
+                    this.contextMenuStrip.Items.Insert(index++, menu);
                 }
             }
 
