@@ -14,6 +14,11 @@ namespace Gardenor.Client.VirtualKey
             if (disposing && (components != null))
                 components.Dispose();
 
+            // Mono's NotifyIcon does not add itself to the container it is given. Left undisposed,
+            // its finalizer can hang the exit.
+            if (disposing)
+                this.notifyIcon.Dispose();
+
             base.Dispose(disposing);
         }
 
