@@ -180,7 +180,7 @@ namespace Gardenor.Otd
             }
 
             var handler = this.ReceiveVirtualKey;
-            if (handler != null && !this.disposed)
+            if (handler != null)
             {
                 handler(new ReportVirtualKeyData(keyStatus, keyValue));
             }
