@@ -22,7 +22,18 @@ namespace Gardenor.Client.VirtualKey
             info.RedirectStandardError = true;
             info.CreateNoWindow = true;
 
-            Process.Start(info);
+            // Nothing uses the child's streams: its input ends at once and its output is read and
+            // dropped, so it never waits on a full pipe. The process is let go when it has exited.
+            var process = Process.Start(info);
+            process.EnableRaisingEvents = true;
+            process.Exited += (sender, e) =>
+                {
+                    process.WaitForExit();
+                    process.Dispose();
+                };
+            process.StandardInput.Close();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 using Microsoft.Win32;
@@ -155,12 +156,14 @@ namespace Gardenor.Client.VirtualKey
                     startInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
 
                     // By now Main has removed the autorun flags, so the elevated copy does not
-                    // apply them again.
+                    // apply them again. Each argument is quoted, with its quotes and the backslashes
+                    // before them escaped, so the elevated copy receives it whole.
                     var textBuf = new StringBuilder();
                     foreach (var arg in args)
                     {
-                        textBuf.Append(arg);
-                        textBuf.Append(' ');
+                        textBuf.Append('"');
+                        textBuf.Append(Regex.Replace(arg, @"(\\*)(?=""|$)", "$1$1").Replace("\"", "\\\""));
+                        textBuf.Append("\" ");
                     }
                     startInfo.Arguments = textBuf.ToString();
 
@@ -309,7 +312,10 @@ namespace Gardenor.Client.VirtualKey
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            new AboutForm().ShowDialog(this.contextMenuStrip);
+            using (var about = new AboutForm())
+            {
+                about.ShowDialog(this.contextMenuStrip);
+            }
         }
 
         private void plugTouchScreen(DeviceDescription device)

@@ -49,11 +49,18 @@ namespace Gardenor.Client.VirtualKey.Tests
         public void CommandLine_StartsFileNameWithArguments_AndDoesNotWait()
         {
             var touched = Path.Combine(this.folder, "late.txt");
-            using (var form = this.Start(ProgramRun.MenuItem("Late", ProgramRun.CommandLine("sh", "-c \"sleep 2; touch " + touched + "\""))))
+            var chatty = Path.Combine(this.folder, "chatty.txt");
+            // Chatty writes more than a pipe holds to both outputs, then reads its input to the end.
+            var chattyCommand = "-c \"head -c 200000 /dev/zero &amp;&amp; head -c 200000 /dev/zero &gt;&amp;2 &amp;&amp; cat &amp;&amp; touch " + chatty + "\"";
+            using (var form = this.Start(ProgramRun.MenuItem("Late", ProgramRun.CommandLine("sh", "-c \"sleep 2; touch " + touched + "\""))
+                + ProgramRun.MenuItem("Chatty", ProgramRun.CommandLine("sh", chattyCommand))))
             {
                 Item(form, "Late").PerformClick();
                 Assert.False(File.Exists(touched));
                 ProgramRun.Until(() => File.Exists(touched), null);
+
+                Item(form, "Chatty").PerformClick();
+                ProgramRun.Until(() => File.Exists(chatty), null);
             }
         }
 
@@ -107,10 +114,12 @@ namespace Gardenor.Client.VirtualKey.Tests
             using (var timer = new Timer())
             {
                 AboutForm shown = null;
+                string[] texts = null;
                 timer.Tick += (sender, e) =>
                     {
                         timer.Stop();
                         shown = Application.OpenForms.OfType<AboutForm>().Single();
+                        texts = shown.Controls.Cast<Control>().Select(control => control.Text).ToArray();
                         // Enter clicks the AcceptButton.
                         shown.AcceptButton.PerformClick();
                     };
@@ -118,7 +127,7 @@ namespace Gardenor.Client.VirtualKey.Tests
                 Item(form, "About").PerformClick();
 
                 Assert.Equal(new[] { "Gardenor", "Virtual key receiver" }, new[] { shown.Company, shown.ProductDescription });
-                Assert.Contains(shown.Controls.Cast<Control>(), control => control.Text == "Gardenor LLC 2012(c)");
+                Assert.Contains("Gardenor LLC 2012(c)", texts);
                 Assert.False(shown.Visible);
             }
         }
