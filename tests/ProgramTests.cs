@@ -72,7 +72,9 @@ namespace Gardenor.Client.VirtualKey.Tests
             using (var run = new ProgramRun(ProgramRun.Settings(false, "", ProgramRun.Key(3, action))))
             {
                 ProgramRun.Until(() => run.Errors.Contains("0x11 up"), () => run.Press("panel1", "press 3"));
-                Assert.StartsWith("SendInput: 0x11 down\nSendInput: 0x43 down\nSendInput: 0x43 up\nSendInput: 0x11 up\n", run.Errors);
+                // Mono may write a line of its own, such as "Could not set X locale modifiers",
+                // before them.
+                Assert.Contains("\nSendInput: 0x11 down\nSendInput: 0x43 down\nSendInput: 0x43 up\nSendInput: 0x11 up\n", "\n" + run.Errors);
             }
         }
 
@@ -84,7 +86,7 @@ namespace Gardenor.Client.VirtualKey.Tests
             using (var run = new ProgramRun(ProgramRun.Settings(false, "", ProgramRun.Key(20, toProgram) + ProgramRun.Key(21, toNone))))
             {
                 ProgramRun.Until(() => run.Errors.Contains("PostMessage"), () => run.Press("panel1", "press 21\npress 20"));
-                Assert.Matches("^PostMessage: 0x[1-9A-F][0-9A-F]* 0x401 0x7 0x9\n", run.Errors);
+                Assert.Matches("(?m)^PostMessage: 0x[1-9A-F][0-9A-F]* 0x401 0x7 0x9\n", run.Errors);
                 Assert.DoesNotContain("0x402", run.Errors);
             }
         }
