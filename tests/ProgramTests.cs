@@ -74,7 +74,7 @@ namespace Gardenor.Client.VirtualKey.Tests
                 ProgramRun.Until(() => run.Errors.Contains("0x11 up"), () => run.Press("panel1", "press 3"));
                 // Mono may write a line of its own, such as "Could not set X locale modifiers",
                 // before them.
-                Assert.Contains("\nSendInput: 0x11 down\nSendInput: 0x43 down\nSendInput: 0x43 up\nSendInput: 0x11 up\n", "\n" + run.Errors);
+                Assert.Matches("(?m)^SendInput: 0x11 down\nSendInput: 0x43 down\nSendInput: 0x43 up\nSendInput: 0x11 up\n", run.Errors);
             }
         }
 
