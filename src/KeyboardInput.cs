@@ -46,7 +46,7 @@ namespace Gardenor.Client.VirtualKey
         private struct KEYBDINPUT
         {
             public INPUTTYPE type;
-            public const byte INPUT_KEYBOARD = (byte)1;
+            public const byte INPUT_KEYBOARD = 1;
 
             public short wVk;
             public short wScan;
@@ -106,11 +106,11 @@ namespace Gardenor.Client.VirtualKey
                 for (int i = 0; i < value.Length; i++)
                 {
                     this.keys[i] = new KEYBDINPUT();
-                    this.keys[i].type = (byte)1;
+                    this.keys[i].type = KEYBDINPUT.INPUT_KEYBOARD;
                     this.keys[i].wVk = (byte)value[i];
 
                     this.keys[size - i - 1] = new KEYBDINPUT();
-                    this.keys[size - i - 1].type = (byte)1;
+                    this.keys[size - i - 1].type = KEYBDINPUT.INPUT_KEYBOARD;
                     this.keys[size - i - 1].wVk = (byte)value[i];
                     this.keys[size - i - 1].dwFlags = KEYBDINPUT.KEY_UP;
                 }
