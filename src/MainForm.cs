@@ -42,9 +42,9 @@ namespace Gardenor.Client.VirtualKey
                 throw new UnauthorizedAccessException();
             }
 
-            using (var CUHK = Microsoft.Win32.Registry.LocalMachine)
+            using (var localMachine = Microsoft.Win32.Registry.LocalMachine)
             {
-                using (var runRegKey = CUHK.CreateSubKey(AutorunRegistryPath))
+                using (var runRegKey = localMachine.CreateSubKey(AutorunRegistryPath))
                 {
                     // false deletes the value, true stores this executable's path.
                     if (!auto)
@@ -57,7 +57,7 @@ namespace Gardenor.Client.VirtualKey
                     }
                     runRegKey.Close();
                 }
-                CUHK.Close();
+                localMachine.Close();
             }
         }
 
@@ -220,9 +220,9 @@ namespace Gardenor.Client.VirtualKey
 
             this.notifyIcon.Text = this.Text;
 
-            using (var CUHK = Microsoft.Win32.Registry.LocalMachine)
+            using (var localMachine = Microsoft.Win32.Registry.LocalMachine)
             {
-                using (var runRegKey = CUHK.OpenSubKey(AutorunRegistryPath))
+                using (var runRegKey = localMachine.OpenSubKey(AutorunRegistryPath))
                 {
                     var autorunPath = runRegKey.GetValue(AutorunRegistryKey) as string;
 
@@ -238,7 +238,7 @@ namespace Gardenor.Client.VirtualKey
 
                     runRegKey.Close();
                 }
-                CUHK.Close();
+                localMachine.Close();
             }
 
             this.virtualKey = new Dictionary<byte, EventAction>();
