@@ -93,8 +93,8 @@ namespace Gardenor.Client.VirtualKey
         {
             var newArgs = new List<string>();
 
-            var executeAry = new Dictionary<string, MethodInvoker>();
-            executeAry.Add("-autorun", () =>
+            var flagActions = new Dictionary<string, MethodInvoker>();
+            flagActions.Add("-autorun", () =>
                 {
                     try
                     {
@@ -105,7 +105,7 @@ namespace Gardenor.Client.VirtualKey
                         Console.Error.WriteLine(ex.Message);
                     }
                 });
-            executeAry.Add("-noautorun", () =>
+            flagActions.Add("-noautorun", () =>
                 {
                     try
                     {
@@ -119,9 +119,9 @@ namespace Gardenor.Client.VirtualKey
 
             foreach (var arg in args)
             {
-                if (executeAry.ContainsKey(arg.ToLower(CultureInfo.InvariantCulture)))
+                if (flagActions.ContainsKey(arg.ToLower(CultureInfo.InvariantCulture)))
                 {
-                    executeAry[arg.ToLower(CultureInfo.InvariantCulture)]();
+                    flagActions[arg.ToLower(CultureInfo.InvariantCulture)]();
                     continue;
                 }
                 newArgs.Add(arg);

@@ -17,20 +17,20 @@ namespace Gardenor.Client.VirtualKey
             System.Environment.CurrentDirectory
                 = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
 
-            var argsArray = new List<string>();
-            argsArray.AddRange(args);
+            var argList = new List<string>();
+            argList.AddRange(args);
 
             // Autorun flags run before a possible elevated relaunch, so they are applied once and
             // not passed on.
-            MainForm.AnalysisAutorunSetting(ref argsArray);
-            var setting = MainForm.ConfirmSetting(ref argsArray);
+            MainForm.AnalysisAutorunSetting(ref argList);
+            var setting = MainForm.ConfirmSetting(ref argList);
             if (setting == null)
             {
                 return;
             }
 
             // "-nowindow" exits after applying the flags, without starting the tray icon.
-            if (MainForm.IsNoWindow(ref argsArray))
+            if (MainForm.IsNoWindow(ref argList))
             {
                 return;
             }
