@@ -246,8 +246,7 @@ namespace Gardenor.Client.VirtualKey
 
             // Attach the panels already present before subscribing, so later plugs and unplugs
             // arrive as notifications.
-            var devs = DeviceManager.EnumDevices();
-            foreach (var dev in devs)
+            foreach (var dev in DeviceManager.EnumDevices())
             {
                 plugTouchScreen(dev);
             }
